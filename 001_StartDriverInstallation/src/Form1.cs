@@ -1,0 +1,27 @@
+using System;
+using System.Diagnostics;
+using System.Windows.Forms;
+
+namespace StartDriverInstallation
+{
+    public partial class Form1 : Form
+    {
+        private Process process;
+
+        public Form1 (Process process)
+        {
+            InitializeComponent ();
+            this.process = process;
+        }
+
+        // The wait window closes itself once the post-install process has exited.
+        private void timer1_Tick (object sender, EventArgs e)
+        {
+            if (process.HasExited)
+            {
+                timer1.Stop ();
+                Close ();
+            }
+        }
+    }
+}
