@@ -84,7 +84,6 @@ namespace Tests
 
             // Without vapp.dll the version is 0.0; DPInst installing no package leaves no marker.
             File.Delete(marker);
-            Directory.Delete(folder, true);
             File.Delete(Path.Combine(folder, "vapp.dll"));
             File.Delete(Path.Combine(app, "sample.inf"));
             string report = Start(2);
