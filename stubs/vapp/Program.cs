@@ -1,6 +1,6 @@
 // Stand-in for vapp.exe, the main application (a host program, not rebuilt here).
-// Each start appends one line to vapp.log in its working directory with the command line it
-// received, each argument in brackets so that its bounds and quotes show, then exits.
+// Each start appends one line to vapp.log in its working directory with the arguments it
+// received, each in brackets so that its bounds and quotes show, then exits.
 using System;
 using System.IO;
 using System.Linq;
