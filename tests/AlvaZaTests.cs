@@ -25,6 +25,7 @@ namespace Tests
         {
             Assert.Equal("[openreportdesigner.command]", Launch(1));
             Assert.Equal("[openreportdesigner.command][a b][][c d][e\"f]", Launch(2, "a b", "", "\"c d\"", "e\"f"));
+            Assert.Equal("[openreportdesigner.command][C:\\My Folder\\][x]", Launch(3, "C:\\My Folder\\", "x"));
         }
 
         [Fact]

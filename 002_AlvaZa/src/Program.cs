@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 
 namespace AlvaZa
@@ -113,7 +114,9 @@ namespace AlvaZa
                 return arg;
             }
 
-            return "\"" + arg.Replace("\"", "\\\"") + "\"";
+            // Backslashes before a quote, inner or closing, are doubled so that they stay literal.
+            string escaped = Regex.Replace(arg, @"(\\*)""", @"$1$1\""");
+            return "\"" + Regex.Replace(escaped, @"(\\+)$", "$1$1") + "\"";
         }
     }
 }
