@@ -2,7 +2,6 @@ using System;
 
 using System.Windows.Forms;
 using System.Diagnostics;
-using StartDriverInstallation;
 using System.IO;
 using System.Globalization;
 using System.Text;
@@ -44,8 +43,8 @@ namespace StartDriverInstallation
                     osbit = "64bit";
                 }
 
-                String osName = CultureInfo.CurrentCulture.ToString ();
-                String deviceName = "Windows Vista v" + Environment.OSVersion.Version.Major.ToString () + "." + Environment.OSVersion.Version.Minor.ToString () + " - " + osbit + " - " + osName;
+                String osLanguage = CultureInfo.CurrentCulture.ToString ();
+                String deviceName = "Windows Vista v" + Environment.OSVersion.Version.Major.ToString () + "." + Environment.OSVersion.Version.Minor.ToString () + " - " + osbit + " - " + osLanguage;
 
                 // Get SYSIO data
                 String sysioInfoPath = parentPath + "\\sysio.dat";
@@ -137,10 +136,10 @@ namespace StartDriverInstallation
                 }
 
                 // Sending
-                String check_msg = "0.0";
+                String fullVersion = "0.0";
                 if (ver != null)
                 {
-                    check_msg = ver.ToString ();
+                    fullVersion = ver.ToString ();
                 }
                 String checkCode = "CHECK_CODE";
                 String appName = "Evsazo Light Inspector";
@@ -158,19 +157,17 @@ namespace StartDriverInstallation
                 }
                 String os_name = Environment.OSVersion.VersionString;
                 String os_ver = Environment.Version.ToString ();
-                String os_bit = osbit;
-                String os_lang = osName;
 
                 System.Net.WebClient client = new System.Net.WebClient ();
                 // This is fire-and-forget: the response and any request failure are never read.
-                client.DownloadStringAsync (new Uri ("http://monitor.example/monitor/InstallMessage?check=" + checkCode + "&name=" + appName + "&ver=" + appVer + "&os_name=" + os_name + "&os_lang=" + os_lang + "&os_ver=" + os_ver + "&os_bit=" + os_bit + "&full_ver=" + check_msg));
+                client.DownloadStringAsync (new Uri ("http://monitor.example/monitor/InstallMessage?check=" + checkCode + "&name=" + appName + "&ver=" + appVer + "&os_name=" + os_name + "&os_lang=" + osLanguage + "&os_ver=" + os_ver + "&os_bit=" + osbit + "&full_ver=" + fullVersion));
             }
             catch (Exception ex)
             {
             }
 
             // Shared install info folder
-            String mainProcessName = System.Environment.GetFolderPath (System.Environment.SpecialFolder.CommonApplicationData) + "\\EvsazoInstallInfo";
+            String installInfoPath = System.Environment.GetFolderPath (System.Environment.SpecialFolder.CommonApplicationData) + "\\EvsazoInstallInfo";
 
             // Run Post Install, Check Driver
             try
@@ -215,7 +212,7 @@ namespace StartDriverInstallation
                         // The marker file is named after line one of DriverVersion.txt. Its
                         // existence means that driver version is installed, and any new version
                         // runs DPInst again.
-                        String driverFilePath = mainProcessName + "\\" + drvVersion [0] + ".dat";
+                        String driverFilePath = installInfoPath + "\\" + drvVersion [0] + ".dat";
                         if (!File.Exists (driverFilePath))
                         {
                             String programFullPath;
@@ -242,14 +239,14 @@ namespace StartDriverInstallation
                             // leaves none, so the install reruns next time.
                             if (pr.ExitCode > 0)
                             {
-                                if (!Directory.Exists (mainProcessName))
+                                if (!Directory.Exists (installInfoPath))
                                 {
-                                    Directory.CreateDirectory (mainProcessName);
+                                    Directory.CreateDirectory (installInfoPath);
                                 }
 
                                 // The single byte has no meaning; only the file's existence is
                                 // checked.
-                                FileStream fs = File.OpenWrite (mainProcessName + "\\" + drvVersion [0] + ".dat");
+                                FileStream fs = File.OpenWrite (installInfoPath + "\\" + drvVersion [0] + ".dat");
                                 fs.WriteByte (0);
                                 fs.Close ();
                             }
