@@ -67,7 +67,7 @@ namespace StartDriverInstallation
                     fvi = FileVersionInfo.GetVersionInfo (appDllPath);
                 }
 
-                // Get etc
+                // Get install version
                 String installationVersionTxtPath = parentPath + "\\install_version.txt";
                 String installationVersion = null;
 
@@ -201,7 +201,7 @@ namespace StartDriverInstallation
             }
 
             // if there is DriverVersion.txt and it can be reached
-            String driverTxtPath = Path.GetDirectoryName (System.Windows.Forms.Application.ExecutablePath) + "\\DriverVersion.txt";
+            String driverTxtPath = appPath + "\\DriverVersion.txt";
             if (File.Exists (driverTxtPath))
             {
                 String[] drvVersion = File.ReadAllLines (driverTxtPath);
@@ -212,8 +212,8 @@ namespace StartDriverInstallation
                         // The marker file is named after line one of DriverVersion.txt. Its
                         // existence means that driver version is installed, and any new version
                         // runs DPInst again.
-                        String driverFilePath = installInfoPath + "\\" + drvVersion [0] + ".dat";
-                        if (!File.Exists (driverFilePath))
+                        String markerPath = installInfoPath + "\\" + drvVersion [0] + ".dat";
+                        if (!File.Exists (markerPath))
                         {
                             String programFullPath;
                             if (isX64)
@@ -246,7 +246,7 @@ namespace StartDriverInstallation
 
                                 // The single byte has no meaning; only the file's existence is
                                 // checked.
-                                FileStream fs = File.OpenWrite (installInfoPath + "\\" + drvVersion [0] + ".dat");
+                                FileStream fs = File.OpenWrite (markerPath);
                                 fs.WriteByte (0);
                                 fs.Close ();
                             }
