@@ -16,27 +16,27 @@ namespace StartDriverInstallation
         private void InitializeComponent ()
         {
             this.components = new System.ComponentModel.Container ();
-            this.label1 = new System.Windows.Forms.Label ();
-            this.timer1 = new System.Windows.Forms.Timer (this.components);
+            this.messageLabel = new System.Windows.Forms.Label ();
+            this.exitCheckTimer = new System.Windows.Forms.Timer (this.components);
             this.SuspendLayout ();
             // 
-            // label1
+            // messageLabel
             // 
-            this.label1.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.label1.Name = "label1";
-            this.label1.Text = "Completing the installation, please wait...";
-            this.label1.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
+            this.messageLabel.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.messageLabel.Name = "messageLabel";
+            this.messageLabel.Text = "Completing the installation, please wait...";
+            this.messageLabel.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
             // 
-            // timer1
+            // exitCheckTimer
             // 
-            this.timer1.Enabled = true;
-            this.timer1.Interval = 500;
-            this.timer1.Tick += new System.EventHandler (this.timer1_Tick);
+            this.exitCheckTimer.Enabled = true;
+            this.exitCheckTimer.Interval = 500;
+            this.exitCheckTimer.Tick += new System.EventHandler (this.exitCheckTimer_Tick);
             // 
             // Form1
             // 
             this.ClientSize = new System.Drawing.Size (360, 90);
-            this.Controls.Add (this.label1);
+            this.Controls.Add (this.messageLabel);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
             this.Name = "Form1";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
@@ -44,7 +44,7 @@ namespace StartDriverInstallation
             this.ResumeLayout (false);
         }
 
-        private System.Windows.Forms.Label label1;
-        private System.Windows.Forms.Timer timer1;
+        private System.Windows.Forms.Label messageLabel;
+        private System.Windows.Forms.Timer exitCheckTimer;
     }
 }

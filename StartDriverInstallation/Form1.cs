@@ -15,11 +15,11 @@ namespace StartDriverInstallation
         }
 
         // The wait window closes itself once the post-install process has exited.
-        private void timer1_Tick (object sender, EventArgs e)
+        private void exitCheckTimer_Tick (object sender, EventArgs e)
         {
             if (process.HasExited)
             {
-                timer1.Stop ();
+                exitCheckTimer.Stop ();
                 Close ();
             }
         }
